@@ -1,0 +1,246 @@
+using System;
+using System.Linq;
+using System.IO;
+using FineCommander.Core.Configuration;
+using FineCommander.Core.FileSystem;
+using FineCommander.Core.FileSystem.VirtualOperations;
+
+namespace FineCommander.Console
+{
+	enum ResultCode
+	{
+		Ok = 0,
+		ArgumentError = -1
+	}
+	
+	public class Program
+	{	
+		private static int Main(string[] args)
+		{	
+			if (args.Length == 0)
+			{
+				PrintProgramUsage();
+				return (int)ResultCode.ArgumentError;
+			}
+			
+			var action = args[0];
+			
+			switch (action)
+			{
+				case "create-restore-point":				
+					if (args.Length < 3)
+					{
+						PrintProgramUsage();
+						return (int)ResultCode.ArgumentError;
+					}
+				
+					return CreateRestorePoint(args[1], args[2]);
+				case "rollback":				
+					if (args.Length < 4)
+					{
+						PrintProgramUsage();
+						return (int)ResultCode.ArgumentError;
+					}
+				
+					// A non-numeric operation number throws here, before any try block, so it is
+					// not reported as a usage error.
+					return Rollback(args[1], args[2], Convert.ToInt32(args[3]));
+				case "commit":				
+					if (args.Length < 3)
+					{
+						PrintProgramUsage();
+						return (int)ResultCode.ArgumentError;
+					}
+				
+					return Commit(args[1], args[2]);
+				case "execute":				
+					if (args.Length < 4)
+					{
+						PrintProgramUsage();
+						return (int)ResultCode.ArgumentError;
+					}
+				
+					// Only "true" or "false" in any letter case are accepted; other text throws
+					// here.
+					return Execute(args[1], args[2], Convert.ToBoolean(args[3]));
+				// An unknown action falls through and still returns Ok.
+				default:				
+					break;
+			}
+			
+			
+			return (int)ResultCode.Ok;
+		}
+		
+		private static void PrintProgramUsage()
+		{		
+			System.Console.WriteLine ("fcmd.exe <action> <arguments>");
+		}
+		
+		
+		private static int CreateRestorePoint (string restorePath, string queueFilename)
+		{
+			try
+			{
+				var configuration = ConfigurationManager.Instance.LoadVirtualQueueConfiguration(queueFilename);
+				
+				VirtualOperationManager.Instance.LoadQueue(ConfigurationManager.Instance.LoadVirtualQueueConfiguration(queueFilename));
+				
+				// The restore point is built over the queue just loaded, not over the first loaded
+				// configuration; only its Id comes from that configuration.
+				var restorePoint = new RestorePoint (VirtualOperationManager.Instance.Queue, configuration.Id, restorePath);
+				
+				restorePoint.Create(true, queueFilename + ".restore");
+				
+				System.Console.WriteLine("Bod obnovy vytvořen");
+				
+				return (int)ResultCode.Ok;
+			}
+			catch (Exception ex)
+			{
+				System.Console.WriteLine("Nelze vytvořit bod obnovy ! {0}", ex.Message);
+				// Every failure, not only argument errors, is reported with the ArgumentError
+				// code.
+				return (int)ResultCode.ArgumentError;
+			}
+		}
+		
+		private static int Rollback(string restorePath, string queueFilename, int operationNumber)
+		{
+			try
+			{
+				var configuration = ConfigurationManager.Instance.LoadVirtualQueueConfiguration(queueFilename);
+				
+				VirtualOperationManager.Instance.LoadQueue(ConfigurationManager.Instance.LoadVirtualQueueConfiguration(queueFilename));
+				
+				var restorePoint = new RestorePoint (VirtualOperationManager.Instance.Queue, configuration.Id, restorePath);
+				
+				restorePoint.LoadConfiguration(queueFilename + ".restore");
+				
+				// Valid numbers run from 1 to the queue length; with an empty queue every number
+				// is rejected.
+				if (operationNumber < 1 || operationNumber > VirtualOperationManager.Instance.Queue.Count)
+				{
+					System.Console.WriteLine("Chybné číslo rollback operace {0}, není z rozsahu {1}-{2}",  
+					                         operationNumber, 1, VirtualOperationManager.Instance.Queue.Count);
+					return (int)ResultCode.ArgumentError;
+				}
+				
+				// The user counts operations from 1, the queue list from 0, so operation 1 is
+				// Items[0].
+				var operation = VirtualOperationManager.Instance.Queue.Items[operationNumber - 1];
+				
+				restorePoint.Rollback(operation);
+				
+				System.Console.WriteLine("Proveden rollback operací");
+				
+				restorePoint.Clean();
+				
+				// The restore file name is always the queue file name plus ".restore", matching
+				// what Create and Commit use.
+				File.Delete (queueFilename + ".restore");
+				
+				System.Console.WriteLine("Odstraněn bod obnovy");
+				
+				return (int)ResultCode.Ok;
+			}
+			catch (Exception ex)
+			{
+				System.Console.WriteLine("Nelze provést rollback ! {0}", ex.Message);
+				return (int)ResultCode.ArgumentError;
+			}
+		}
+		
+		private static int Commit(string restorePath, string queueFilename)
+		{
+			try
+			{
+				var restoreManager = new RestoreManager();
+				
+				var configuration = ConfigurationManager.Instance.LoadVirtualQueueConfiguration(queueFilename);
+				
+				VirtualOperationManager.Instance.LoadQueue(ConfigurationManager.Instance.LoadVirtualQueueConfiguration(queueFilename));
+				
+				var restorePoint = restoreManager.LoadRestorePoint(VirtualOperationManager.Instance.Queue, configuration.Id, restorePath, false);
+				
+				if (restorePoint == null)
+				{
+					System.Console.WriteLine("Nepodařilo se načíst bod obnovy");
+					return (int)ResultCode.ArgumentError;
+				}
+				
+				// Clean runs before the restore file is deleted; if Clean throws, the file stays
+				// and the catch below reports the failure.
+				restorePoint.Clean();
+				
+				File.Delete (queueFilename + ".restore");
+				
+				System.Console.WriteLine("Odstraněn bod obnovy");
+				
+				return (int)ResultCode.Ok;
+			}
+			catch (Exception ex)
+			{
+				System.Console.WriteLine("Nelze odstranit bod obnovy ! {0}", ex.Message);
+				return (int)ResultCode.ArgumentError;
+			}
+		}
+		
+		private static int Execute (string restorePath, string queueFilename, bool useRestore)
+		{
+			var configuration = ConfigurationManager.Instance.LoadVirtualQueueConfiguration(queueFilename);
+				
+			VirtualOperationManager.Instance.LoadQueue(ConfigurationManager.Instance.LoadVirtualQueueConfiguration(queueFilename));
+			
+			RestorePoint restorePoint = null;
+			string restorePointFilename = queueFilename + ".restore";
+			
+			if (useRestore)
+			{
+				restorePoint = new RestorePoint (VirtualOperationManager.Instance.Queue, configuration.Id, restorePath);
+				
+				restorePoint.Create(true, restorePointFilename);
+				
+				System.Console.WriteLine("Bod obnovy vytvořen");
+			}
+			
+			VirtualOperation lastExecutedOperation = null;
+			
+			var queue = VirtualOperationManager.Instance.Queue;
+			
+			FileSystemOperation fileSystemOperation = new FileSystemOperation ();
+
+			try
+			{
+				// Each operation is removed only after it succeeds, so on an exception the failing
+				// operation is still first in the queue and is the one recorded as last executed.
+				while (queue.Items.Count > 0)
+				{
+					var operation = queue.Items.First ();
+					lastExecutedOperation = operation;
+
+					operation.Execute (fileSystemOperation);
+					
+					queue.Items.Remove (operation);
+				}
+				
+				// Commit is reached only when every operation in the queue ran without throwing.
+				if (useRestore && restorePoint != null)
+				{
+					restorePoint.Commit();
+				}
+			}
+			catch(Exception)
+			{
+				// Rollback runs only when a restore point was created and at least one operation
+				// was started; the exception itself is swallowed and the exit code stays Ok.
+				if (useRestore && lastExecutedOperation != null && restorePoint != null)
+				{
+					restorePoint.Rollback (lastExecutedOperation);
+				}
+			}
+			
+			return (int)ResultCode.Ok;
+		}
+	}
+}

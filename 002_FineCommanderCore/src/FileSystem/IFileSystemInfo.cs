@@ -1,0 +1,9 @@
+namespace FineCommander.Core.FileSystem
+{
+    public class IFileSystemInfo
+    {
+        public IFileSystemInfo()
+        {
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+
+namespace FineCommander.Core.FileSystem.VirtualOperations
+{
+    /// <summary>
+    /// Queues a folder rename. Execute is not implemented, so it can only be exported as script
+    /// text.
+    /// </summary>
+    public sealed class RenameDirectoryVirtualOperation : VirtualOperation
+    {
+        public override string SourcePath
+        {
+            get;
+            protected set;
+        }
+
+        public override string DestPath
+        {
+            get;
+            protected set;
+        }
+
+        public RenameDirectoryVirtualOperation(VirtualOperationManager manager, string origDirectoryName, string newDirectoryName)
+            : base(manager)
+        {
+            this.SourcePath = origDirectoryName;
+            this.DestPath = newDirectoryName;
+        }
+
+        public override string OperationName
+        {
+            get { return "RenameDirectory"; }
+        }
+
+        public override VirtualOperationType OperationType
+        {
+            get { return VirtualOperationType.Rename; }
+        }
+
+        public override FileSystemType FileSystemType
+        {
+            get { return FileSystemType.Directory; }
+        }
+
+        public override void Execute(IFileSystemOperation executor)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// The FineCommander format writes paths unquoted and space-separated, so a path that
+        /// contains spaces cannot be split back apart reliably.
+        /// </summary>
+        public override string GenerateBatchOutput(BatchOutput output)
+        {
+            switch (output)
+            {
+                case BatchOutput.Windows:
+                    return String.Format("move {0} {1}", QuoteForWindows(SourcePath), QuoteForWindows(DestPath));
+                case BatchOutput.Linux:
+                    return String.Format("mv {0} {1}", QuoteForLinux(SourcePath), QuoteForLinux(DestPath));
+                case BatchOutput.FineCommander:
+                    return String.Format("{0} {1} {2}", OperationName, SourcePath, DestPath);
+                default:
+                    // Any BatchOutput value not listed here is rejected.
+                    throw new ArgumentOutOfRangeException("output");
+            }
+        }
+
+        public override string ToString()
+        {
+            return String.Format("{0}: {1}->{2}", OperationName, SourcePath, DestPath);
+        }
+    }
+}
