@@ -250,6 +250,23 @@ namespace FineCommander.Core.FileSystem
 			}
 		}
 
+		public DateTime LastWriteTimeUtc
+		{
+			get
+			{
+				if (directoryInfo != null)
+					return directoryInfo.LastWriteTimeUtc;
+				else if (Directory.Exists(this.path))
+					return new DirectoryInfo(this.path).LastWriteTimeUtc;
+				else
+					return DateTime.MinValue;
+			}
+			set
+			{
+				throw new System.NotImplementedException();
+			}
+		}
+
 		public FileAttributes Attributes
 		{
 			get

@@ -75,4 +75,18 @@ namespace FineCommander.Core.FileSystem
 		bool IsSymLink { get; }
 		string SymLink { get; set; }
 	}
+
+	/// <summary>
+	/// Marks an entry that stands for a real item on disk.
+	/// </summary>
+	public interface IFCNormalType
+	{
+	}
+
+	/// <summary>
+	/// Marks an entry that stands for the planned result of a queued operation.
+	/// </summary>
+	public interface IFCVirtualType
+	{
+	}
 }

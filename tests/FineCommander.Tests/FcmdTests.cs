@@ -1,0 +1,156 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace FineCommander.Tests
+{
+	/// <summary>
+	/// Starts the built fcmd.exe under mono, as a script does, on a queue file and folders made in
+	/// a temporary folder.
+	/// </summary>
+	public class FcmdTests : IDisposable
+	{
+		private const string QueueId = "11111111-2222-3333-4444-555555555555";
+		private readonly string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+		private string output;
+
+		public FcmdTests()
+		{
+			Directory.CreateDirectory(P("src/sub"));
+			Directory.CreateDirectory(P("dst"));
+			File.WriteAllText(P("src/a.txt"), "new");
+			File.WriteAllText(P("dst/a.txt"), "old");
+			File.WriteAllText(P("src/sub/s.txt"), "s");
+			File.WriteAllText(P("src/gone.txt"), "gone");
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(root, true);
+		}
+
+		private string P(string relative)
+		{
+			return Path.Combine(root, relative);
+		}
+
+		private string Restore { get { return P("restore"); } }
+		private string Queue { get { return P("queue.xml"); } }
+
+		private static string Item(string operation, string type, string source, string dest, bool overwrite)
+		{
+			return String.Format("<VirtualItem id=\"{0}\" opereationType=\"{1}\" fileSystemType=\"{2}\" {3}DestPath=\"{4}\" Overwrite=\"{5}\" Recursive=\"false\" />",
+				Guid.NewGuid(), operation, type, source == null ? "" : "SourcePath=\"" + source + "\" ", dest, overwrite ? "true" : "false");
+		}
+
+		private void WriteQueue(params string[] items)
+		{
+			File.WriteAllText(Queue, "<VirtualQueue Id=\"" + QueueId + "\"><VirtualItems>" + String.Concat(items) + "</VirtualItems></VirtualQueue>");
+		}
+
+		/// <summary>
+		/// A copy over an existing file, a new folder, a folder copy and a file delete.
+		/// </summary>
+		private void WriteFourOperations()
+		{
+			WriteQueue(Item("Copy", "File", P("src/a.txt"), P("dst/a.txt"), true),
+				Item("Create", "Directory", null, P("dst/new"), false),
+				Item("Copy", "Directory", P("src/sub"), P("dst/sub"), false),
+				Item("Delete", "File", null, P("src/gone.txt"), false));
+		}
+
+		private int Fcmd(params string[] args)
+		{
+			var fcmd = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "fcmd.exe");
+			var info = new ProcessStartInfo("mono", String.Join(" ", new[] { fcmd }.Concat(args).Select(a => "\"" + a + "\"")))
+			{
+				UseShellExecute = false,
+				RedirectStandardOutput = true,
+				StandardOutputEncoding = System.Text.Encoding.UTF8
+			};
+			// Mono writes the Czech messages in the locale's encoding.
+			info.EnvironmentVariables["LANG"] = "C.UTF-8";
+			using (var process = Process.Start(info))
+			{
+				output = process.StandardOutput.ReadToEnd();
+				process.WaitForExit();
+				return process.ExitCode;
+			}
+		}
+
+		[Fact]
+		public void NoActionOrTooFewArgumentsPrintsUsage()
+		{
+			Assert.Equal(255, Fcmd());
+			Assert.Contains("fcmd.exe <action> <arguments>", output);
+			Assert.Equal(255, Fcmd("execute", Restore, Queue));
+			Assert.Contains("fcmd.exe <action> <arguments>", output);
+		}
+
+		[Fact]
+		public void CreateRestorePointBacksUpOverwrittenFile()
+		{
+			WriteFourOperations();
+
+			Assert.Equal(0, Fcmd("create-restore-point", Restore, Queue));
+
+			Assert.True(File.Exists(Queue + ".restore"));
+			Assert.Contains(Directory.GetFiles(Path.Combine(Restore, QueueId)), f => File.ReadAllText(f) == "old");
+		}
+
+		[Fact]
+		public void ExecuteRunsQueueAndRemovesRestorePoint()
+		{
+			WriteFourOperations();
+
+			Assert.Equal(0, Fcmd("execute", Restore, Queue, "true"));
+
+			Assert.Equal("new", File.ReadAllText(P("dst/a.txt")));
+			Assert.True(Directory.Exists(P("dst/new")));
+			Assert.Equal("s", File.ReadAllText(P("dst/sub/s.txt")));
+			Assert.False(File.Exists(P("src/gone.txt")));
+			Assert.False(Directory.Exists(Path.Combine(Restore, QueueId)));
+			Assert.False(File.Exists(Queue + ".restore"));
+		}
+
+		[Fact]
+		public void ExecuteRollsBackWhenOperationFails()
+		{
+			WriteQueue(Item("Copy", "File", P("src/a.txt"), P("dst/a.txt"), true),
+				Item("Copy", "File", P("src/missing.txt"), P("dst/missing.txt"), false));
+
+			Fcmd("execute", Restore, Queue, "true");
+
+			Assert.Equal("old", File.ReadAllText(P("dst/a.txt")));
+		}
+
+		[Fact]
+		public void RollbackRestoresBackupAndRefusesNumberOutOfRange()
+		{
+			WriteFourOperations();
+			Fcmd("create-restore-point", Restore, Queue);
+			File.WriteAllText(P("dst/a.txt"), "changed");
+
+			Assert.Equal(255, Fcmd("rollback", Restore, Queue, "5"));
+			Assert.Contains("Chybné číslo rollback operace 5, není z rozsahu 1-4", output);
+
+			Assert.Equal(0, Fcmd("rollback", Restore, Queue, "1"));
+			Assert.Equal("old", File.ReadAllText(P("dst/a.txt")));
+			Assert.False(File.Exists(Queue + ".restore"));
+		}
+
+		[Fact]
+		public void CommitDeletesRestorePoint()
+		{
+			WriteFourOperations();
+			Fcmd("create-restore-point", Restore, Queue);
+
+			Assert.Equal(0, Fcmd("commit", Restore, Queue));
+
+			Assert.False(Directory.Exists(Path.Combine(Restore, QueueId)));
+			Assert.False(File.Exists(Queue + ".restore"));
+		}
+	}
+}
