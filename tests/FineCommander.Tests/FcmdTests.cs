@@ -10,31 +10,10 @@ namespace FineCommander.Tests
 	/// Starts the built fcmd.exe under mono, as a script does, on a queue file and folders made in
 	/// a temporary folder.
 	/// </summary>
-	public class FcmdTests : IDisposable
+	public class FcmdTests : TempFolderTest
 	{
 		private const string QueueId = "11111111-2222-3333-4444-555555555555";
-		private readonly string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 		private string output;
-
-		public FcmdTests()
-		{
-			Directory.CreateDirectory(P("src/sub"));
-			Directory.CreateDirectory(P("dst"));
-			File.WriteAllText(P("src/a.txt"), "new");
-			File.WriteAllText(P("dst/a.txt"), "old");
-			File.WriteAllText(P("src/sub/s.txt"), "s");
-			File.WriteAllText(P("src/gone.txt"), "gone");
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete(root, true);
-		}
-
-		private string P(string relative)
-		{
-			return Path.Combine(root, relative);
-		}
 
 		private string Restore { get { return P("restore"); } }
 		private string Queue { get { return P("queue.xml"); } }
@@ -139,6 +118,21 @@ namespace FineCommander.Tests
 			Assert.Equal(0, Fcmd("rollback", Restore, Queue, "1"));
 			Assert.Equal("old", File.ReadAllText(P("dst/a.txt")));
 			Assert.False(File.Exists(Queue + ".restore"));
+		}
+
+		[Fact]
+		public void RollbackRecreatesFoldersOfDeletedFolder()
+		{
+			Directory.CreateDirectory(P("src/sub/deep/empty"));
+			File.WriteAllText(P("src/sub/deep/d.txt"), "d");
+			WriteQueue(Item("Delete", "Directory", null, P("src/sub"), false));
+			Fcmd("create-restore-point", Restore, Queue);
+			Directory.Delete(P("src/sub"), true);
+
+			Assert.Equal(0, Fcmd("rollback", Restore, Queue, "1"));
+
+			Assert.Equal("d", File.ReadAllText(P("src/sub/deep/d.txt")));
+			Assert.True(Directory.Exists(P("src/sub/deep/empty")));
 		}
 
 		[Fact]

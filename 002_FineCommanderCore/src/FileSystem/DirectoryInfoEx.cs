@@ -99,14 +99,15 @@ namespace FineCommander.Core.FileSystem
 				{
 					if (this.path == null)
 						throw new CoreException("Není zadán název adresáře");
-					// Missing path: trailing backslashes are trimmed and one is appended, e.g.
-					// "C:\a\b\" gives "C:\a\"; a single segment such as "C:" gives null.
-					string[] array = this.path.Trim(Delimiter).Split(Delimiter);
+					// Missing path: trailing separators are trimmed and one is appended, e.g.
+					// "C:\a\b\" gives "C:\a\" and "/w/dst/new" gives "/w/dst/"; a single segment
+					// such as "C:" gives null.
+					string[] array = this.path.TrimEnd(Delimiter).Split(Delimiter);
 					if (array.Length <= 1)
 						return null;
 					string name = String.Join(new string(Delimiter), array, 0, array.Length - 1);
-					if (name[name.Length - 1] != '\\')
-						name += '\\';
+					if (name.Length == 0 || name[name.Length - 1] != Delimiter[0])
+						name += Delimiter[0];
 					return name;
 				}
 			}
@@ -127,7 +128,7 @@ namespace FineCommander.Core.FileSystem
 					string[] array = this.path.Split(Delimiter);
 					if (array.Length <= 1)
 						return null;
-					// Missing path: "C:\x\y" gives "C:" without a backslash, whereas an existing
+					// Missing path: "C:\x\y" gives "C:" without a separator, whereas an existing
 					// folder gives "C:\".
 					string name = String.Join(new string(Delimiter), array, 0, 1);
 					return name;
@@ -310,6 +311,6 @@ namespace FineCommander.Core.FileSystem
 				return null;
 		}
 
-		private static readonly char[] Delimiter = { '\\' };
+		private static readonly char[] Delimiter = { Path.DirectorySeparatorChar };
 	}
 }

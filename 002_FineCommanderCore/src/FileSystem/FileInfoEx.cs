@@ -7,12 +7,12 @@ namespace FineCommander.Core.FileSystem
 {
 	/// <summary>
 	/// File data by path. Each property checks the disk again; for a missing file, values come from
-	/// splitting the path on backslashes only.
+	/// splitting the path on the platform's directory separator.
 	/// </summary>
 	public class FileInfoEx : IFileInfo
 	{
 		private readonly string path;
-		private static readonly char[] Delimiter = { '\\' };
+		private static readonly char[] Delimiter = { Path.DirectorySeparatorChar };
 
 		public FileInfoEx(string path)
 		{
@@ -29,8 +29,6 @@ namespace FineCommander.Core.FileSystem
 				{
 					if (this.path == null)
 						throw new CoreException("Není zadán název souboru");
-					// Forward slashes are not separators here, e.g. "C:/dir/a.txt" gives the whole
-					// string as the name.
 					string[] array = this.path.Split(Delimiter);
 					if (array.Length == 0)
 						return null;
@@ -151,7 +149,7 @@ namespace FineCommander.Core.FileSystem
 					// gives "C:\dir".
 					if (array.Length <= 1)
 						return array[0];
-					return String.Join("\\", array, 0, array.Length - 1);
+					return String.Join(new string(Delimiter), array, 0, array.Length - 1);
 				}
 			}
 		}
@@ -171,7 +169,7 @@ namespace FineCommander.Core.FileSystem
 						return null;
 					if (array.Length <= 1)
 						return new DirectoryInfoEx(array[0]);
-					return new DirectoryInfoEx(String.Join("\\", array, 0, array.Length - 1));
+					return new DirectoryInfoEx(String.Join(new string(Delimiter), array, 0, array.Length - 1));
 				}
 			}
 		}

@@ -121,10 +121,10 @@ namespace FineCommander.Core.FileSystem
             if(path == null)
                 throw new ArgumentNullException("path");
             
-            var dirs = path.Split('\\');
+            var dirs = path.Split(Path.DirectorySeparatorChar);
             for (int i = 1; i < dirs.Length; i++)
             {
-                var currentPath = string.Join("\\", dirs, 0, i + 1);
+                var currentPath = string.Join(Path.DirectorySeparatorChar.ToString(), dirs, 0, i + 1);
 
                 if(!Directory.Exists(currentPath))
                     Directory.CreateDirectory(currentPath);
