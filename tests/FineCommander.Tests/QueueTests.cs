@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using FineCommander.Core.Configuration;
 using FineCommander.Core.FileSystem;
 using FineCommander.Core.FileSystem.VirtualOperations;
 using Xunit;
@@ -30,6 +32,20 @@ namespace FineCommander.Tests
 			var directory = Preview("dst").Directories.Single();
 			Assert.Equal("newdir", directory.Name);
 			Assert.Equal(P("dst") + "/", directory.Parent.FullName);
+		}
+
+		[Fact]
+		public void MoveWithOverwriteKeepsFlagThroughSavedQueue()
+		{
+			planned.MoveFile(FileAt("src/a.txt"), FileAt("dst/a.txt"), true);
+			ConfigurationManager.Instance.SaveVirtualQueue(VirtualOperationManager.Instance.OriginalQueue, P("queue.xml"));
+			VirtualOperationManager.Instance.LoadQueue(ConfigurationManager.Instance.LoadVirtualQueueConfiguration(P("queue.xml")));
+			ConfigurationManager.Instance.MainConfig.UseRestore = false;
+
+			VirtualOperationManager.Instance.Execute(new FileSystemOperation());
+
+			Assert.Equal("new", File.ReadAllText(P("dst/a.txt")));
+			Assert.False(File.Exists(P("src/a.txt")));
 		}
 	}
 }

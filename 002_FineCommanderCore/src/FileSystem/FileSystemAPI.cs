@@ -31,7 +31,7 @@ namespace FineCommander.Core.FileSystem
 				foreach (var directory in directories)
 				{
 					FCDirectoryInfo info = new FCDirectoryInfo(DirectoryInfoEx.Create(directory));
-					if (ConfigurationManager.Instance.MainConfig.VisibleHiddenAndSystemItems)
+					if (!ConfigurationManager.Instance.MainConfig.VisibleHiddenAndSystemItems)
 					{
 						if (!info.IsHiddenOrSystem)
 						{
@@ -47,7 +47,7 @@ namespace FineCommander.Core.FileSystem
 				foreach (var file in files)
 				{
 					FCFileInfo info = new FCFileInfo(file);
-					if (ConfigurationManager.Instance.MainConfig.VisibleHiddenAndSystemItems)
+					if (!ConfigurationManager.Instance.MainConfig.VisibleHiddenAndSystemItems)
 					{
 						if (!info.IsHiddenOrSystem)
 						{

@@ -12,7 +12,7 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
 		public override string SourcePath { get; protected set; }
 		public override string DestPath { get; protected set; }
 
-		public bool Overwrite { get; private set; }
+		public override bool Overwrite { get; protected set; }
 
 		public MoveFileVirtualOperation(VirtualOperationManager manager, IFileInfo sourceFilename, IFileInfo destFilename, bool overwrite)
 			: base(manager)
