@@ -63,6 +63,29 @@ namespace FineCommander.Console
 					// Only "true" or "false" in any letter case are accepted; other text throws
 					// here.
 					return Execute(args[1], args[2], Convert.ToBoolean(args[3]));
+				case "DeleteFile":
+				case "DeleteDirectory":
+				case "CreateDirectory":
+					if (args.Length < 2)
+					{
+						PrintProgramUsage();
+						return (int)ResultCode.ArgumentError;
+					}
+				
+					return ExecuteOperation(args);
+				case "CopyFile":
+				case "MoveFile":
+				case "CopyDirectory":
+				case "MoveDirectory":
+				case "RenameFile":
+				case "RenameDirectory":
+					if (args.Length < 3)
+					{
+						PrintProgramUsage();
+						return (int)ResultCode.ArgumentError;
+					}
+				
+					return ExecuteOperation(args);
 				// An unknown action falls through and still returns Ok.
 				default:				
 					break;
@@ -182,6 +205,63 @@ namespace FineCommander.Console
 			catch (Exception ex)
 			{
 				System.Console.WriteLine("Nelze odstranit bod obnovy ! {0}", ex.Message);
+				return (int)ResultCode.ArgumentError;
+			}
+		}
+		
+		/// <summary>
+		/// Runs one line of a FineCommander script: the operation's name, its paths and /Y to
+		/// overwrite, as GenerateBatchOutput(BatchOutput.FineCommander) writes them.
+		/// </summary>
+		private static int ExecuteOperation (string[] args)
+		{
+			try
+			{
+				var manager = VirtualOperationManager.Instance;
+				var overwrite = args.Length > 3 && args[3] == "/Y";
+				VirtualOperation operation;
+				
+				switch (args[0])
+				{
+					case "CopyFile":
+						operation = new CopyFileVirtualOperation(manager, new FCFileInfo(new FileInfo(args[1])), new FCFileInfo(new FileInfo(args[2])), overwrite);
+						break;
+					case "MoveFile":
+						operation = new MoveFileVirtualOperation(manager, new FCFileInfo(new FileInfo(args[1])), new FCFileInfo(new FileInfo(args[2])), overwrite);
+						break;
+					case "CopyDirectory":
+						operation = new CopyDirectoryVirtualOperation(manager, args[1], args[2]);
+						break;
+					case "MoveDirectory":
+						operation = new MoveDirectoryVirtualOperation(manager, args[1], args[2]);
+						break;
+					case "RenameFile":
+						operation = new RenameFileVirtualOperation(manager, args[1], args[2]);
+						break;
+					case "RenameDirectory":
+						operation = new RenameDirectoryVirtualOperation(manager, args[1], args[2]);
+						break;
+					case "DeleteFile":
+						operation = new DeleteFileVirtualOperation(manager, args[1]);
+						break;
+					case "DeleteDirectory":
+						// Deletes with contents, as the Windows and Linux lines of the operation do.
+						operation = new DeleteDirectoryVirtualOperation(manager, args[1], true);
+						break;
+					case "CreateDirectory":
+						operation = new CreateDirectoryVirtualOperation(manager, args[1]);
+						break;
+					default:
+						throw new ArgumentOutOfRangeException("args");
+				}
+				
+				operation.Execute(new FileSystemOperation());
+				
+				return (int)ResultCode.Ok;
+			}
+			catch (Exception ex)
+			{
+				System.Console.WriteLine("Nelze provést operaci {0} ! {1}", args[0], ex.Message);
 				return (int)ResultCode.ArgumentError;
 			}
 		}

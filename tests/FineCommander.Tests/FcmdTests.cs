@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using FineCommander.Core.FileSystem.VirtualOperations;
 using Xunit;
 
 namespace FineCommander.Tests
@@ -145,6 +146,48 @@ namespace FineCommander.Tests
 
 			Assert.False(Directory.Exists(Path.Combine(Restore, QueueId)));
 			Assert.False(File.Exists(Queue + ".restore"));
+		}
+
+		/// <summary>
+		/// Splits an operation's FineCommander script line into fcmd's arguments.
+		/// </summary>
+		private static string[] Line(VirtualOperation operation)
+		{
+			return operation.GenerateBatchOutput(BatchOutput.FineCommander).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		}
+
+		[Fact]
+		public void ScriptLinesRunOperations()
+		{
+			var manager = VirtualOperationManager.Instance;
+
+			Assert.Equal(0, Fcmd(Line(new CopyFileVirtualOperation(manager, FileAt("src/a.txt"), FileAt("dst/a.txt"), true))));
+			Assert.Equal(0, Fcmd(Line(new CreateDirectoryVirtualOperation(manager, P("dst/new")))));
+			Assert.Equal(0, Fcmd(Line(new MoveDirectoryVirtualOperation(manager, P("src/sub"), P("dst/sub")))));
+			Assert.Equal(0, Fcmd(Line(new DeleteFileVirtualOperation(manager, P("src/gone.txt")))));
+
+			Assert.Equal("new", File.ReadAllText(P("dst/a.txt")));
+			Assert.True(Directory.Exists(P("dst/new")));
+			Assert.Equal("s", File.ReadAllText(P("dst/sub/s.txt")));
+			Assert.False(Directory.Exists(P("src/sub")));
+			Assert.False(File.Exists(P("src/gone.txt")));
+
+			Assert.Equal(255, Fcmd(Line(new CopyFileVirtualOperation(manager, FileAt("src/a.txt"), FileAt("dst/a.txt"), false))));
+			Assert.Contains("Nelze provést operaci CopyFile", output);
+		}
+
+		[Fact]
+		public void ExecuteRunsCopyAndRenames()
+		{
+			WriteQueue(Item("Copy", "File", P("src/a.txt"), P("dst/c.txt"), false),
+				Item("Rename", "File", P("src/gone.txt"), P("src/kept.txt"), false),
+				Item("Rename", "Directory", P("src/sub"), P("src/renamed"), false));
+
+			Assert.Equal(0, Fcmd("execute", Restore, Queue, "true"));
+
+			Assert.Equal("new", File.ReadAllText(P("dst/c.txt")));
+			Assert.Equal("gone", File.ReadAllText(P("src/kept.txt")));
+			Assert.Equal("s", File.ReadAllText(P("src/renamed/s.txt")));
 		}
 	}
 }

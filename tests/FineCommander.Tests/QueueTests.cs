@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using FineCommander.Core.Configuration;
@@ -46,6 +47,27 @@ namespace FineCommander.Tests
 
 			Assert.Equal("new", File.ReadAllText(P("dst/a.txt")));
 			Assert.False(File.Exists(P("src/a.txt")));
+		}
+
+		private static string Describe(VirtualOperationQueue queue)
+		{
+			return String.Join("|", queue.Items.Select(o => String.Join(" ", o.OperationName, o.SourcePath, o.DestPath, o.Overwrite, o.Recursive)));
+		}
+
+		[Fact]
+		public void SavedQueueLoadsWithSameOperations()
+		{
+			planned.CopyFile(FileAt("src/a.txt"), FileAt("dst/a.txt"), true);
+			planned.CreateDirectory(P("dst/new"));
+			planned.DeleteDirectory(DirectoryAt("src/sub"), true);
+			VirtualOperationManager.Instance.AddOperation(new RenameFileVirtualOperation(VirtualOperationManager.Instance, P("src/gone.txt"), P("src/kept.txt")));
+			var saved = Describe(VirtualOperationManager.Instance.Queue);
+
+			ConfigurationManager.Instance.SaveVirtualQueue(VirtualOperationManager.Instance.OriginalQueue, P("queue.xml"));
+			VirtualOperationManager.Instance.LoadQueue(ConfigurationManager.Instance.LoadVirtualQueueConfiguration(P("queue.xml")));
+
+			Assert.Equal(saved, Describe(VirtualOperationManager.Instance.Queue));
+			Assert.Contains("RenameFile " + P("src/gone.txt") + " " + P("src/kept.txt"), saved);
 		}
 	}
 }

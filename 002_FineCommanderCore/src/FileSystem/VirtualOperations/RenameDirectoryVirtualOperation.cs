@@ -1,10 +1,10 @@
 using System;
+using System.IO;
 
 namespace FineCommander.Core.FileSystem.VirtualOperations
 {
     /// <summary>
-    /// Queues a folder rename. Execute is not implemented, so it can only be exported as script
-    /// text.
+    /// Queues a folder rename, which runs as a move of the folder to its new name.
     /// </summary>
     public sealed class RenameDirectoryVirtualOperation : VirtualOperation
     {
@@ -18,6 +18,14 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
         {
             get;
             protected set;
+        }
+
+        public override FCDirectoryInfo SourceDirectory
+        {
+            get
+            {
+                return new FCDirectoryInfo(DirectoryInfoEx.Create(new DirectoryInfo(Path.GetDirectoryName(SourcePath))));
+            }
         }
 
         public RenameDirectoryVirtualOperation(VirtualOperationManager manager, string origDirectoryName, string newDirectoryName)
@@ -44,7 +52,11 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
 
         public override void Execute(IFileSystemOperation executor)
         {
-            throw new NotImplementedException();
+            if (executor == null)
+            {
+                throw new ArgumentNullException("executor");
+            }
+            executor.MoveDirectory(new FCDirectoryInfo(new DirectoryInfoEx(SourcePath)), DestPath);
         }
 
         /// <summary>

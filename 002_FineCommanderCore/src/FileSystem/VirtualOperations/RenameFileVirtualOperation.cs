@@ -1,10 +1,11 @@
 using System;
+using System.IO;
 
 namespace FineCommander.Core.FileSystem.VirtualOperations
 {
     /// <summary>
-    /// Queues a file rename. Unlike other operations it keeps its paths in its own properties, so
-    /// SourcePath and DestPath stay null.
+    /// Queues a file rename. Its paths are kept in OrigFilename and NewFilename, which SourcePath and
+    /// DestPath return.
     /// </summary>
     public class RenameFileVirtualOperation : VirtualOperation
     {
@@ -18,6 +19,24 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
         {
             get;
             private set;
+        }
+
+        public override string SourcePath
+        {
+            get { return OrigFilename; }
+        }
+
+        public override string DestPath
+        {
+            get { return NewFilename; }
+        }
+
+        public override FCDirectoryInfo SourceDirectory
+        {
+            get
+            {
+                return new FCDirectoryInfo(DirectoryInfoEx.Create(new DirectoryInfo(Path.GetDirectoryName(SourcePath))));
+            }
         }
 
         public RenameFileVirtualOperation(VirtualOperationManager manager, string origFilename, string newFilename) : base(manager)
@@ -41,9 +60,16 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             get { return FileSystemType.File; }
         }
 
+        /// <summary>
+        /// A rename is a move to the new name that never overwrites.
+        /// </summary>
         public override void Execute(IFileSystemOperation executor)
         {
-            throw new NotImplementedException();
+            if (executor == null)
+            {
+                throw new ArgumentNullException("executor");
+            }
+            executor.MoveFile(new FCFileInfo(new FileInfo(SourcePath)), executor.GetFileInfo(DestPath), false);
         }
 
         public override string GenerateBatchOutput(BatchOutput output)
