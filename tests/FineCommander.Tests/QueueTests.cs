@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using FineCommander.Core.Configuration;
+using FineCommander.Core.Exceptions;
 using FineCommander.Core.FileSystem;
 using FineCommander.Core.FileSystem.VirtualOperations;
 using Xunit;
@@ -21,18 +22,76 @@ namespace FineCommander.Tests
 			return VirtualOperationManager.Instance.GetVirtualDirectory(DirectoryAt(relative));
 		}
 
+		private static void UseRestore(string restorePath)
+		{
+			ConfigurationManager.Instance.Load();
+			ConfigurationManager.Instance.MainConfig.UseRestore = true;
+			ConfigurationManager.Instance.MainConfig.RestorePath = restorePath;
+		}
+
 		[Fact]
-		public void PreviewEntriesTakeNameAndFolderFromPath()
+		public void PreviewShowsQueuedOperations()
 		{
 			planned.CopyFile(FileAt("src/a.txt"), FileAt("dst/b.txt"), false);
+			planned.MoveFile(FileAt("src/gone.txt"), FileAt("dst/gone.txt"), false);
+			planned.DeleteFile(FileAt("dst/a.txt"));
 			planned.CreateDirectory(P("dst/newdir"));
 
-			var file = Preview("dst").Files.Single();
-			Assert.Equal("b.txt", file.Name);
-			Assert.Equal(P("dst"), file.DirectoryName);
+			Assert.Equal(new[] { "a.txt 0 DeleteFile", "b.txt 3 CopyFile", "gone.txt 4 MoveFile" },
+				Preview("dst").Files.Select(f => f.Name + " " + f.Length + " " + f.Operation.OperationName).OrderBy(n => n));
+			Assert.Equal(P("dst"), Preview("dst").Files.Single(f => f.Name == "b.txt").DirectoryName);
+			Assert.Equal("MoveFile", Preview("src").Files.Single().Operation.OperationName);
 			var directory = Preview("dst").Directories.Single();
-			Assert.Equal("newdir", directory.Name);
+			Assert.Equal("newdir CreateDirectory", directory.Name + " " + directory.Operation.OperationName);
 			Assert.Equal(P("dst") + "/", directory.Parent.FullName);
+		}
+
+		[Fact]
+		public void OperationOnFileQueuedForMoveOrDeleteIsRefused()
+		{
+			planned.MoveFile(FileAt("src/a.txt"), FileAt("dst/b.txt"), false);
+			planned.DeleteFile(FileAt("src/gone.txt"));
+
+			Assert.Throws<CoreException>(() => planned.CopyFile(FileAt("src/a.txt"), FileAt("dst/c.txt"), false));
+			Assert.Throws<CoreException>(() => planned.DeleteFile(FileAt("src/gone.txt")));
+			Assert.Equal(2, VirtualOperationManager.Instance.Queue.Count);
+		}
+
+		[Fact]
+		public void ExecuteWithRestoreRunsQueue()
+		{
+			UseRestore(P("restore"));
+			planned.CopyFile(FileAt("src/a.txt"), FileAt("dst/a.txt"), true);
+			planned.CreateDirectory(P("dst/new"));
+
+			VirtualOperationManager.Instance.Execute(new FileSystemOperation());
+
+			Assert.Equal("new", File.ReadAllText(P("dst/a.txt")));
+			Assert.True(Directory.Exists(P("dst/new")));
+			Assert.Equal(0, VirtualOperationManager.Instance.Queue.Count);
+		}
+
+		[Fact]
+		public void ExecuteWithRestoreRollsBackFailingOperation()
+		{
+			UseRestore(P("restore"));
+			planned.CopyFile(FileAt("src/a.txt"), FileAt("dst/a.txt"), true);
+			planned.CopyFile(FileAt("src/missing.txt"), FileAt("dst/missing.txt"), false);
+
+			VirtualOperationManager.Instance.Execute(new FileSystemOperation());
+
+			Assert.Equal("old", File.ReadAllText(P("dst/a.txt")));
+			Assert.Equal(P("src/missing.txt"), VirtualOperationManager.Instance.Queue.Items.Single().SourcePath);
+		}
+
+		[Fact]
+		public void BatchOutputQuotesPathForEachShell()
+		{
+			var copy = new CopyFileVirtualOperation(VirtualOperationManager.Instance, new FCFileInfo(new FileInfo("/w/it's 50%.txt")), new FCFileInfo(new FileInfo("/w/b.txt")), true);
+
+			Assert.Equal("copy \"/w/it's 50%%.txt\" \"/w/b.txt\" /Y", copy.GenerateBatchOutput(BatchOutput.Windows));
+			Assert.Equal("cp '/w/it'\\''s 50%.txt' '/w/b.txt' -f", copy.GenerateBatchOutput(BatchOutput.Linux));
+			Assert.Equal("CopyFile /w/it's 50%.txt /w/b.txt /Y", copy.GenerateBatchOutput(BatchOutput.FineCommander));
 		}
 
 		[Fact]

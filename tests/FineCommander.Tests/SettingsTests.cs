@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using FineCommander.Core.Configuration;
 using Xunit;
@@ -23,6 +24,20 @@ namespace FineCommander.Tests
 			ConfigurationManager.Instance.Save();
 
 			Assert.True(File.Exists(ConfigurationManager.Instance.RestoreFilename()));
+		}
+
+		[Fact]
+		public void SavedValueLoadsBackAndPanelCountIsChecked()
+		{
+			var path = Guid.NewGuid().ToString();
+			ConfigurationManager.Instance.Load();
+			ConfigurationManager.Instance.MainConfig.VirtualQueuePath = path;
+			ConfigurationManager.Instance.Save();
+
+			ConfigurationManager.Instance.Load();
+
+			Assert.Equal(path, ConfigurationManager.Instance.MainConfig.VirtualQueuePath);
+			Assert.Throws<System.Configuration.ConfigurationErrorsException>(() => ConfigurationManager.Instance.MainConfig.NumberOfPanels = 3);
 		}
 	}
 }
