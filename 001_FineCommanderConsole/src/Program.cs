@@ -36,15 +36,15 @@ namespace FineCommander.Console
 				
 					return CreateRestorePoint(args[1], args[2]);
 				case "rollback":				
-					if (args.Length < 4)
+					int operationNumber;
+					// A non-numeric operation number is reported as a usage error.
+					if (args.Length < 4 || !int.TryParse(args[3], out operationNumber))
 					{
 						PrintProgramUsage();
 						return (int)ResultCode.ArgumentError;
 					}
 				
-					// A non-numeric operation number throws here, before any try block, so it is
-					// not reported as a usage error.
-					return Rollback(args[1], args[2], Convert.ToInt32(args[3]));
+					return Rollback(args[1], args[2], operationNumber);
 				case "commit":				
 					if (args.Length < 3)
 					{
@@ -86,13 +86,14 @@ namespace FineCommander.Console
 					}
 				
 					return ExecuteOperation(args);
-				// An unknown action falls through and still returns Ok.
+				// An unknown action prints the usage and returns ArgumentError below.
 				default:				
+					PrintProgramUsage();
 					break;
 			}
 			
 			
-			return (int)ResultCode.Ok;
+			return (int)ResultCode.ArgumentError;
 		}
 		
 		private static void PrintProgramUsage()
@@ -245,7 +246,7 @@ namespace FineCommander.Console
 						operation = new DeleteFileVirtualOperation(manager, args[1]);
 						break;
 					case "DeleteDirectory":
-						// Deletes with contents, as the Windows and Linux lines of the operation do.
+						// Deletes with contents.
 						operation = new DeleteDirectoryVirtualOperation(manager, args[1], true);
 						break;
 					case "CreateDirectory":
@@ -310,14 +311,16 @@ namespace FineCommander.Console
 					restorePoint.Commit();
 				}
 			}
-			catch(Exception)
+			catch(Exception ex)
 			{
 				// Rollback runs only when a restore point was created and at least one operation
-				// was started; the exception itself is swallowed and the exit code stays Ok.
+				// was started; the failure is then reported with the ArgumentError code.
 				if (useRestore && lastExecutedOperation != null && restorePoint != null)
 				{
 					restorePoint.Rollback (lastExecutedOperation);
 				}
+				System.Console.WriteLine("Nelze provést frontu operací ! {0}", ex.Message);
+				return (int)ResultCode.ArgumentError;
 			}
 			
 			return (int)ResultCode.Ok;

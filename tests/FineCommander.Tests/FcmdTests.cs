@@ -67,6 +67,8 @@ namespace FineCommander.Tests
 			Assert.Contains("fcmd.exe <action> <arguments>", output);
 			Assert.Equal(255, Fcmd("execute", Restore, Queue));
 			Assert.Contains("fcmd.exe <action> <arguments>", output);
+			Assert.Equal(255, Fcmd("exceute", Restore, Queue, "true"));
+			Assert.Contains("fcmd.exe <action> <arguments>", output);
 		}
 
 		[Fact]
@@ -101,8 +103,9 @@ namespace FineCommander.Tests
 			WriteQueue(Item("Copy", "File", P("src/a.txt"), P("dst/a.txt"), true),
 				Item("Copy", "File", P("src/missing.txt"), P("dst/missing.txt"), false));
 
-			Fcmd("execute", Restore, Queue, "true");
+			Assert.Equal(255, Fcmd("execute", Restore, Queue, "true"));
 
+			Assert.Contains("Nelze provést frontu operací", output);
 			Assert.Equal("old", File.ReadAllText(P("dst/a.txt")));
 		}
 

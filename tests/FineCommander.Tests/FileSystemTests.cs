@@ -18,6 +18,8 @@ namespace FineCommander.Tests
 		public void LoadDirectoryShowsHiddenItemsOnlyWhenSettingIsOn()
 		{
 			File.WriteAllText(P("src/.hidden"), "h");
+			File.SetAttributes(P("src/a.txt"), FileAttributes.ReadOnly);
+			new DirectoryInfo(P("src/sub")).Attributes |= FileAttributes.ReadOnly;
 
 			ConfigurationManager.Instance.MainConfig.VisibleHiddenAndSystemItems = true;
 			var all = FileSystemAPI.LoadDirectory(P("src"));
@@ -27,6 +29,7 @@ namespace FineCommander.Tests
 			Assert.Equal(new[] { "sub" }, all.Directories.Select(d => d.Name));
 			Assert.Equal(new[] { ".hidden", "a.txt", "gone.txt" }, all.Files.Select(f => f.Name).OrderBy(n => n));
 			Assert.Equal(new[] { "a.txt", "gone.txt" }, visible.Files.Select(f => f.Name).OrderBy(n => n));
+			Assert.Equal(Directory.GetLastWriteTime(P("src/sub")), visible.Directories.Single().DirectoryInfo.LastWriteTime);
 		}
 
 		[Fact]
@@ -53,6 +56,7 @@ namespace FineCommander.Tests
 			Assert.Equal("999.00 B", FileSystemUtils.FormatLength(999));
 			Assert.Equal("1.54 MB", FileSystemUtils.FormatLength(1536000));
 			Assert.Equal("RA", FileSystemUtils.FileAttributes(FileAttributes.Archive | FileAttributes.ReadOnly));
+			Assert.Equal("RA", FileSystemUtils.FileAttributes(FileAttributes.Archive | FileAttributes.ReadOnly | (FileAttributes)0x80000));
 			Assert.Equal("900150983CD24FB0D6963F7D28E17F72", FileSystemUtils.ComputeFileHash(P("abc.txt")));
 			Assert.Null(FileSystemUtils.ComputeFileHash(P("missing.txt")));
 		}

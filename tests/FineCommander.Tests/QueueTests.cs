@@ -36,14 +36,16 @@ namespace FineCommander.Tests
 			planned.MoveFile(FileAt("src/gone.txt"), FileAt("dst/gone.txt"), false);
 			planned.DeleteFile(FileAt("dst/a.txt"));
 			planned.CreateDirectory(P("dst/newdir"));
+			planned.DeleteDirectory(DirectoryAt("src/sub"), true);
 
-			Assert.Equal(new[] { "a.txt 0 DeleteFile", "b.txt 3 CopyFile", "gone.txt 4 MoveFile" },
+			Assert.Equal(new[] { "a.txt 3 DeleteFile", "b.txt 3 CopyFile", "gone.txt 4 MoveFile" },
 				Preview("dst").Files.Select(f => f.Name + " " + f.Length + " " + f.Operation.OperationName).OrderBy(n => n));
 			Assert.Equal(P("dst"), Preview("dst").Files.Single(f => f.Name == "b.txt").DirectoryName);
 			Assert.Equal("MoveFile", Preview("src").Files.Single().Operation.OperationName);
 			var directory = Preview("dst").Directories.Single();
 			Assert.Equal("newdir CreateDirectory", directory.Name + " " + directory.Operation.OperationName);
 			Assert.Equal(P("dst") + "/", directory.Parent.FullName);
+			Assert.Equal(Directory.GetLastWriteTime(P("src/sub")), Preview("src").Directories.Single().LastWriteTime);
 		}
 
 		[Fact]
@@ -55,6 +57,12 @@ namespace FineCommander.Tests
 			Assert.Throws<CoreException>(() => planned.CopyFile(FileAt("src/a.txt"), FileAt("dst/c.txt"), false));
 			Assert.Throws<CoreException>(() => planned.DeleteFile(FileAt("src/gone.txt")));
 			Assert.Equal(2, VirtualOperationManager.Instance.Queue.Count);
+
+			// A folder view opened from a planned move lists the real files, which have no operation.
+			planned.MoveDirectory(DirectoryAt("src/sub"), P("dst/sub"));
+			VirtualOperationManager.Instance.GetDirectory(Preview("src").Directories.Single());
+			planned.CopyFile(FileAt("src/sub/s.txt"), FileAt("dst/s.txt"), false);
+			Assert.Equal(4, VirtualOperationManager.Instance.Queue.Count);
 		}
 
 		[Fact]
@@ -78,7 +86,7 @@ namespace FineCommander.Tests
 			planned.CopyFile(FileAt("src/a.txt"), FileAt("dst/a.txt"), true);
 			planned.CopyFile(FileAt("src/missing.txt"), FileAt("dst/missing.txt"), false);
 
-			VirtualOperationManager.Instance.Execute(new FileSystemOperation());
+			Assert.Throws<CoreException>(() => VirtualOperationManager.Instance.Execute(new FileSystemOperation()));
 
 			Assert.Equal("old", File.ReadAllText(P("dst/a.txt")));
 			Assert.Equal(P("src/missing.txt"), VirtualOperationManager.Instance.Queue.Items.Single().SourcePath);
@@ -92,6 +100,15 @@ namespace FineCommander.Tests
 			Assert.Equal("copy \"/w/it's 50%%.txt\" \"/w/b.txt\" /Y", copy.GenerateBatchOutput(BatchOutput.Windows));
 			Assert.Equal("cp '/w/it'\\''s 50%.txt' '/w/b.txt' -f", copy.GenerateBatchOutput(BatchOutput.Linux));
 			Assert.Equal("CopyFile /w/it's 50%.txt /w/b.txt /Y", copy.GenerateBatchOutput(BatchOutput.FineCommander));
+
+			var manager = VirtualOperationManager.Instance;
+			Assert.Equal("del \"/w/a b.txt\"", new DeleteFileVirtualOperation(manager, "/w/a b.txt").GenerateBatchOutput(BatchOutput.Windows));
+			Assert.Equal("rm '/w/a b.txt'", new DeleteFileVirtualOperation(manager, "/w/a b.txt").GenerateBatchOutput(BatchOutput.Linux));
+			Assert.Equal("move \"/w/a b.txt\" \"/w/c.txt\" ", new MoveFileVirtualOperation(manager, new FCFileInfo(new FileInfo("/w/a b.txt")), new FCFileInfo(new FileInfo("/w/c.txt")), false).GenerateBatchOutput(BatchOutput.Windows));
+			Assert.Equal("mv '/w/a b' '/w/c' ", new MoveDirectoryVirtualOperation(manager, "/w/a b", "/w/c").GenerateBatchOutput(BatchOutput.Linux));
+			Assert.Equal("xcopy \"/w/a\" \"/w/c\"  /E /I", new CopyDirectoryVirtualOperation(manager, "/w/a", "/w/c").GenerateBatchOutput(BatchOutput.Windows));
+			Assert.Equal("rmdir \"/w/a\"", new DeleteDirectoryVirtualOperation(manager, "/w/a", false).GenerateBatchOutput(BatchOutput.Windows));
+			Assert.Equal("rmdir '/w/a'", new DeleteDirectoryVirtualOperation(manager, "/w/a", false).GenerateBatchOutput(BatchOutput.Linux));
 		}
 
 		[Fact]

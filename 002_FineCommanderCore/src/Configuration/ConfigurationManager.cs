@@ -114,10 +114,14 @@ namespace FineCommander.Core.Configuration
                     Init();
                 }
 
-                // Replaces whatever Init just created; on a first run the "main" section is not
-                // present, so mainConfig may end up null, and the two loads below would then fail
-                // on mainConfig.
+                // Replaces whatever Init just created; where the "main" section is not present,
+                // Init's section is registered instead, so the loads below and Save have one.
                 mainConfig = exeConfiguration.GetSection("main") as MainConfiguration;
+                if (mainConfig == null)
+                {
+                    Init();
+                    exeConfiguration.Sections.Add("main", mainConfig);
+                }
                 restoreConfig = LoadRestoreConfiguration();
                 virtualQueueConfig = LoadVirtualQueueConfiguration();
             }

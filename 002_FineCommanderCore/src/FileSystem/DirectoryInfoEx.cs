@@ -58,7 +58,7 @@ namespace FineCommander.Core.FileSystem
 				{
 					if (this.path == null)
 						throw new CoreException("Není zadán název adresáře");
-					string[] array = this.path.Split(Delimiter);
+					string[] array = this.path.TrimEnd(Delimiter).Split(Delimiter);
 					if (array.Length == 0)
 						return null;
 					return array.Last();
@@ -67,13 +67,12 @@ namespace FineCommander.Core.FileSystem
 		}
 
 		/// <summary>
-		/// Explicit implementation with its own storage: calls through IDirectoryInfo get this
-		/// stored value, never the disk time from the public LastWriteTime below.
+		/// Explicit implementation that reads and writes through the public LastWriteTime below.
 		/// </summary>
 		DateTime IDirectoryInfo.LastWriteTime
 		{
-			get;
-			set;
+			get { return LastWriteTime; }
+			set { LastWriteTime = value; }
 		}
 
 		public string Parent

@@ -42,8 +42,7 @@ namespace FineCommander.Core.FileSystem
         }
 
         /// <summary>
-        /// Removes the folder and every cached key starting with its path. A plain prefix match
-        /// also catches siblings, so removing C:\a also drops C:\ab.
+        /// Removes the folder and every cached key below its path; removing C:\a keeps C:\ab.
         /// </summary>
         public void Remove(FCDirectoryInfo fcDirectoryInfo)
         {
@@ -59,7 +58,7 @@ namespace FineCommander.Core.FileSystem
             foreach(DictionaryEntry entry in directories)
             {
                 string key = (string)entry.Key;
-                if(key.StartsWith(fcDirectoryInfo.FullName))
+                if(key.StartsWith(fcDirectoryInfo.FullName.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar))
                 {
                     destroyDirs.Add(key);
                 }

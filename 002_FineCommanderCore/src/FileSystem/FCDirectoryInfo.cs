@@ -156,7 +156,7 @@ namespace FineCommander.Core.FileSystem
             get
             {
                 if (((directoryInfo.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden) &&
-                    ((directoryInfo.Attributes & FileAttributes.ReadOnly) != FileAttributes.ReadOnly))
+                    ((directoryInfo.Attributes & FileAttributes.System) != FileAttributes.System))
                 {
                     return false;
                 }
@@ -210,11 +210,14 @@ namespace FineCommander.Core.FileSystem
             }
         }
 
+        /// <summary>
+        /// A real item has no planned operation.
+        /// </summary>
         public VirtualOperations.IVirtualOperation Operation
         {
             get
             {
-                throw new NotImplementedException();
+                return null;
             }
         }
 
@@ -274,9 +277,12 @@ namespace FineCommander.Core.FileSystem
             }
 
             long size = 0;
-            foreach (var p in files.Cast<FCFileInfo>())
+            lock (sync)
             {
-                size += p.Length;
+                foreach (var p in files.Cast<FCFileInfo>())
+                {
+                    size += p.Length;
+                }
             }
 
             return size;

@@ -126,15 +126,14 @@ namespace FineCommander.Core.FileSystem
         }
 
         /// <summary>
-        /// True when the file is Hidden or ReadOnly; the System attribute is not tested, so a
-        /// system file that is neither hidden nor read-only reports false.
+        /// True when the file is Hidden or System; a file that is only read-only reports false.
         /// </summary>
         public bool IsHiddenOrSystem
         {
             get
             {
                 if (((fileInfo.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden) &&
-                    ((fileInfo.Attributes & FileAttributes.ReadOnly) != FileAttributes.ReadOnly))
+                    ((fileInfo.Attributes & FileAttributes.System) != FileAttributes.System))
                 {
                     return false;
                 }
@@ -178,11 +177,14 @@ namespace FineCommander.Core.FileSystem
             }
         }
 
+        /// <summary>
+        /// A real item has no planned operation.
+        /// </summary>
         public VirtualOperations.IVirtualOperation Operation
         {
             get
             {
-                throw new NotImplementedException();
+                return null;
             }
         }
 

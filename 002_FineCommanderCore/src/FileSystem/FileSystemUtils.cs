@@ -49,26 +49,26 @@ namespace FineCommander.Core.FileSystem
         }
 
         /// <summary>
-        /// Tests the enum's text form, so combined flags such as "ReadOnly, Archive" give "RA".
-        /// Letters always come in the order R, H, S, A, and other flags are ignored.
+        /// Tests each flag, so combined flags such as ReadOnly and Archive give "RA". Letters always
+        /// come in the order R, H, S, A, and other flags are ignored.
         /// </summary>
         public static string FileAttributes(FileAttributes attributes)
         {
            
             StringBuilder builder = new StringBuilder();
-            if (attributes.ToString().Contains("ReadOnly"))
+            if ((attributes & System.IO.FileAttributes.ReadOnly) != 0)
             {
                 builder.Append('R');
             }
-            if (attributes.ToString().Contains("Hidden"))
+            if ((attributes & System.IO.FileAttributes.Hidden) != 0)
             {
                 builder.Append('H');
             }
-            if (attributes.ToString().Contains("System"))
+            if ((attributes & System.IO.FileAttributes.System) != 0)
             {
                 builder.Append('S');
             }
-            if (attributes.ToString().Contains("Archive"))
+            if ((attributes & System.IO.FileAttributes.Archive) != 0)
             {
                 builder.Append('A');
             }

@@ -20,8 +20,7 @@ namespace FineCommander.Core.FileSystem
 		string FullName { get; }
 		string Name { get; }
 		/// <summary>
-		/// The implementations shown throw from most setters; the one exception is the explicit
-		/// LastWriteTime in DirectoryInfoEx.
+		/// The implementations shown throw from most setters.
 		/// </summary>
 		DateTime LastWriteTime { get; set; }
 		FileAttributes Attributes { get; }

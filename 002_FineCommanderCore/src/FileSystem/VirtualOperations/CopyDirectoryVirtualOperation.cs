@@ -91,10 +91,10 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             switch (output)
             {
                 case BatchOutput.Windows:
-                    // The /E switch copies subfolders, including empty ones. When Overwrite is
-                    // false the middle placeholder is empty, which leaves an extra space in the
-                    // line.
-                    return String.Format("xcopy {0} {1} {2} /E", QuoteForWindows(SourcePath), QuoteForWindows(DestPath), Overwrite ? "/Y" : "");
+                    // The /E switch copies subfolders, including empty ones, and /I takes a missing
+                    // destination as a folder. When Overwrite is false the middle placeholder is
+                    // empty, which leaves an extra space in the line.
+                    return String.Format("xcopy {0} {1} {2} /E /I", QuoteForWindows(SourcePath), QuoteForWindows(DestPath), Overwrite ? "/Y" : "");
                 case BatchOutput.Linux:
                     // The -r flag comes after the operands, which GNU cp accepts. Placing it after
                     // the operands breaks on cp versions that stop reading options at the first

@@ -51,14 +51,13 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
         }
 
         /// <summary>
-        /// This reads SourcePath, which this class never overrides, so it gets null from the base
-        /// getter.
+        /// The placeholder takes its name, date and attributes from the folder to be deleted,
+        /// which is DestPath.
         /// </summary>
         public override void SetDestVirtualDirectoryInfo(FCVirtualDirectoryInfo info)
         {
-            DirectoryInfoEx srcInfo = new DirectoryInfoEx(SourcePath);
             DirectoryInfoEx destInfo = new DirectoryInfoEx(DestPath);
-            info.SetDirectoryInfo(destInfo.FullName, destInfo.Name, srcInfo.LastWriteTime, srcInfo.Attributes);
+            info.SetDirectoryInfo(destInfo.FullName, destInfo.Name, destInfo.LastWriteTime, destInfo.Attributes);
         }  
 
         public override void Execute(IFileSystemOperation executor)
@@ -75,11 +74,10 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             switch (output)
             {
                 case BatchOutput.Windows:
-                    // Script output always deletes recursively (/S, -r), even when Recursive is
-                    // false; only Execute honours the flag.
-                    return String.Format("rmdir {0} /S", QuoteForWindows(DestPath));
+                    // Deletes the contents (/S, rm -r) only when Recursive is set.
+                    return String.Format("rmdir {0}{1}", QuoteForWindows(DestPath), Recursive ? " /S" : "");
                 case BatchOutput.Linux:
-                    return String.Format("rm {0} -r", QuoteForLinux(DestPath));
+                    return String.Format(Recursive ? "rm {0} -r" : "rmdir {0}", QuoteForLinux(DestPath));
                 case BatchOutput.FineCommander:
                     return String.Format("{0} {1}", OperationName, DestPath);
                 default:

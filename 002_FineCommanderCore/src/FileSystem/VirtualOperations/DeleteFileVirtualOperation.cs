@@ -37,13 +37,12 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
 
         /// <summary>
         /// Fills the virtual entry from DestPath's name parts, taking size, time and attributes
-        /// from SourcePath.
+        /// from the file to be deleted, which is DestPath.
         /// </summary>
         public override void SetDestVirtualFileInfo(FCVirtualFileInfo fileInfo)
         {
-            FileInfoEx file = new FileInfoEx(SourcePath);
             FileInfoEx target = new FileInfoEx(DestPath);
-            fileInfo.SetFileInfo(target.FullName, target.Name, target.Extension, file.Length, file.LastWriteTime, file.Attributes, target.DirectoryName);
+            fileInfo.SetFileInfo(target.FullName, target.Name, target.Extension, target.Length, target.LastWriteTime, target.Attributes, target.DirectoryName);
             // The symlink is set only when SourcePath names a real file.
             if(File.Exists(SourcePath))
             {
@@ -65,11 +64,9 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             switch(output)
             {
                 case BatchOutput.Windows:
-                    // The path is inserted unquoted, so a path with spaces splits into separate
-                    // arguments in the shell.
-                    return string.Format("del {0}", DestPath);
+                    return string.Format("del {0}", QuoteForWindows(DestPath));
                 case BatchOutput.Linux:
-                    return string.Format("rm {0}", DestPath);
+                    return string.Format("rm {0}", QuoteForLinux(DestPath));
                 case BatchOutput.FineCommander:
                     return string.Format("{0} {1}", OperationName, DestPath);
                 default:

@@ -80,9 +80,9 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
 			switch (output)
 			{
 				case BatchOutput.Windows:
-					return System.String.Format("move {0} {1} {2}", SourcePath, DestPath, Overwrite ? "/Y" : "");
+					return System.String.Format("move {0} {1} {2}", QuoteForWindows(SourcePath), QuoteForWindows(DestPath), Overwrite ? "/Y" : "");
 				case BatchOutput.Linux:
-					return System.String.Format("mv {0} {1} {2}", SourcePath, DestPath, Overwrite ? "-f" : "");
+					return System.String.Format("mv {0} {1} {2}", QuoteForLinux(SourcePath), QuoteForLinux(DestPath), Overwrite ? "-f" : "");
 				case BatchOutput.FineCommander:
 					return System.String.Format("{0} {1} {2} {3}", this.OperationName, this.SourcePath, this.DestPath, Overwrite ? "/Y" : "");
 				default:

@@ -82,17 +82,17 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
 		#endregion 
 
 		/// <summary>
-		/// Without overwrite the separator stays, so the line ends in a space, e.g. "move C:\a.txt
-		/// D:\a.txt ".
+		/// Without overwrite the separator stays, so the line ends in a space, e.g. move "C:\a.txt"
+		/// "D:\a.txt" followed by a space.
 		/// </summary>
 		public override string GenerateBatchOutput(BatchOutput output)
 		{
 			switch (output)
 			{
 				case BatchOutput.Windows:
-					return System.String.Format("move {0} {1} {2}", SourcePath, DestPath, Overwrite ? "/Y" : "");
+					return System.String.Format("move {0} {1} {2}", QuoteForWindows(SourcePath), QuoteForWindows(DestPath), Overwrite ? "/Y" : "");
 				case BatchOutput.Linux:
-					return System.String.Format("mv {0} {1} {2}", SourcePath, DestPath, Overwrite ? "-f" : "");
+					return System.String.Format("mv {0} {1} {2}", QuoteForLinux(SourcePath), QuoteForLinux(DestPath), Overwrite ? "-f" : "");
 				case BatchOutput.FineCommander:
 					return System.String.Format("{0} {1} {2} {3}", this.OperationName, this.SourcePath, this.DestPath, Overwrite ? "/Y" : "");
 				default:

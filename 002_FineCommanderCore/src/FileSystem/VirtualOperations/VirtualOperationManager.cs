@@ -18,7 +18,7 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
         /// Used as the default extension when saving. Batch also appends it to the script name for
         /// the queue copy that rollback reads.
         /// </summary>
-        private const string VirtualFileExt = ".vqt";        
+        private const string VirtualFileExt = ".vtq";        
 
         private readonly VirtualOperationQueue queue = new VirtualOperationQueue();
         /// <summary>
@@ -166,9 +166,10 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             checkOperation(operation);
 
             queue.Add(operation);
-            // This overwrites any QueueId set before the call, including the one LoadQueue assigns
-            // from the saved item.
-            operation.QueueId = operation.Id;
+            // A QueueId set before the call, such as the one LoadQueue assigns from the saved item,
+            // is kept.
+            if (operation.QueueId == Guid.Empty)
+                operation.QueueId = operation.Id;
 
             FCVirtualDirectoryInfo sourceInfo = null;
             FCVirtualDirectoryInfo destInfo = null;
@@ -399,9 +400,10 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
                 }                
             }
 
-            // Bitwise test: it matches when the existing entry's type shares a bit with Delete,
-            // Move or Rename. This relies on those enum values being separate flags.
-            if ((operationInfo.OperationType & (VirtualOperationType.Delete | VirtualOperationType.Move | VirtualOperationType.Rename))
+            // A real entry has no operation. Bitwise test: it matches when the existing entry's
+            // type shares a bit with Delete, Move or Rename. This relies on those enum values being
+            // separate flags.
+            if (operationInfo != null && (operationInfo.OperationType & (VirtualOperationType.Delete | VirtualOperationType.Move | VirtualOperationType.Rename))
                 != 0)
             {
                 throw new CoreException("This operation can not be set!");
@@ -523,7 +525,7 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
         /// Runs operations from the head of the queue. Each one is discarded and removed only after
         /// it succeeds, so on failure the failing operation and all later ones stay queued. A
         /// restore point, when enabled, is created before anything runs; if it can't be created,
-        /// nothing runs. Exceptions are caught here and not rethrown to the caller.
+        /// nothing runs. An exception is rethrown to the caller after the rollback.
         /// </summary>
         public void Execute(IFileSystemOperation executor)
         {
@@ -569,6 +571,7 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
                     // Rollback receives the failing operation, not the last successful one.
                     restorePoint.Rollback(executedOperation);
                 }
+                throw;
             }
         }
         
@@ -659,8 +662,9 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
 
         /// <summary>
         /// Writes a script with one numbered block per queued operation, numbered from 1. With
-        /// breakOnError, Windows and Linux output check the error level after each operation and
-        /// jump to errorN. The error labels follow "GOTO end", so normal flow skips them.
+        /// breakOnError, Windows output checks the error level after each operation and jumps to
+        /// errorN. The error labels follow "GOTO end", so normal flow skips them. Linux output is a
+        /// shell script that checks the exit status and, on failure, rolls back and exits at once.
         /// FineCommander output gets neither the checks nor the labels.
         /// </summary>
         public void Batch(BatchOutput output, bool useRollback, bool breakOnError)
@@ -678,18 +682,18 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             string rollbackPath = null;
             if (useRollback)
             {
-                // For example "run.bat" gives "run.bat.vqt". Rollback needs to stop at the failing
+                // For example "run.bat" gives "run.bat.vtq". Rollback needs to stop at the failing
                 // step, so it forces breakOnError.
                 rollbackPath = saveFile.FileName + VirtualFileExt;
                 ConfigurationManager.Instance.SaveVirtualQueue(queue, rollbackPath);                
                 breakOnError = true;
             }
 
-            var fcmdPath = System.IO.Path.Combine(Application.StartupPath, "fcmd.exe");
+            var fcmdPath = "\"" + System.IO.Path.Combine(Application.StartupPath, "fcmd.exe") + "\"";
 
             using (var sw = new System.IO.StreamWriter(saveFile.FileName, false))
             {
-                sw.WriteLine("@ECHO OFF");
+                sw.WriteLine(output.Equals(BatchOutput.Linux) ? "#!/bin/sh" : "@ECHO OFF");
 
                 if (useRollback)
                 {                    
@@ -720,7 +724,8 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
                             sw.WriteLine(operation.GenerateBatchOutput(output));
                             if (breakOnError)
                             {
-                                sw.WriteLine("IF %ERRORLEVEL% NEQ 0 GOTO error{0}", index);
+                                sw.WriteLine("if [ $? -ne 0 ]; then {0}exit 1; fi", useRollback ? String.Format("{0} rollback \"{1}\" \"{2}\" {3}; ",
+                                    fcmdPath, ConfigurationManager.Instance.MainConfig.RestorePath, rollbackPath, index) : "");
                             }
                             break;
                         case BatchOutput.FineCommander:
@@ -740,9 +745,11 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
                     sw.WriteLine("{0} commit \"{1}\" \"{2}\"", 
                         fcmdPath, ConfigurationManager.Instance.MainConfig.RestorePath, rollbackPath);                                    
                 }
+                if (output.Equals(BatchOutput.Linux))
+                    return;
                 sw.WriteLine("GOTO end");
 
-                if (breakOnError && !output.Equals(BatchOutput.FineCommander))
+                if (breakOnError && output.Equals(BatchOutput.Windows))
                 {                    
                     index = 1;
                     foreach (var operation in queue.Items)
