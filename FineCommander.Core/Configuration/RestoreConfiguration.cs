@@ -12,11 +12,14 @@ namespace FineCommander.Core.Configuration
 	{
         [XmlAttribute("queueItemId")]
         public Guid QueueItemId;
+		/// <summary>
+		/// The XML attribute names of the two file names stay as restore files store them.
+		/// </summary>
 		[XmlAttribute("filename")]
-		public string Filename;
+		public string BackupFilename;
 
 		[XmlAttribute("backupFilename")]
-		public string BackupFilename;
+		public string OriginalFilename;
 
         [XmlAttribute("Hash")]
         public string Hash { get; set; }

@@ -118,7 +118,7 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
                 throw new ArgumentNullException("backupItem");
             }
             // If the target already has the backed up content, the copy is skipped.
-            if(File.Exists(backupItem.Filename))
+            if(File.Exists(backupItem.BackupFilename))
             {
                 string hash = FileSystemUtils.ComputeFileHash(filename);
                 if(hash == backupItem.Hash)
@@ -130,7 +130,7 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             FileSystemUtils.RestoreCompletePath(directory);
 
             // Overwrite is true, so any later change to the target is replaced by the backup.
-            FileSystemAPI.CopyFile(new FCFileInfo(new FileInfo(backupItem.Filename)), new FCFileInfo(new FileInfo(filename)), true);
+            FileSystemAPI.CopyFile(new FCFileInfo(new FileInfo(backupItem.BackupFilename)), new FCFileInfo(new FileInfo(filename)), true);
         }
 
         /// <summary>
@@ -167,18 +167,18 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             {
                 Directory.CreateDirectory(backupItem.DirectoryName);
             }
-            // Each file returns to its own recorded path, held in BackupFilename, whichever side
+            // Each file returns to its own recorded path, held in OriginalFilename, whichever side
             // it was backed up from.
             foreach(RestorePointBackupFileItemConfiguration item in backupItem.BackupFiles)
             {
                 switch(backupItem.QueueSource)
                 {
                     case BackupQueueSource.Source:
-                        RestoreFile(queueItem, item, item.BackupFilename);
+                        RestoreFile(queueItem, item, item.OriginalFilename);
                         break;
 
                     case BackupQueueSource.Destination:
-                        RestoreFile(queueItem, item, item.BackupFilename);
+                        RestoreFile(queueItem, item, item.OriginalFilename);
                         break;
 
                     default:
@@ -263,10 +263,8 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             string backupFilename = Path.Combine(configuration.Directory, hash);
             FileSystemAPI.CopyFile(new FCFileInfo(new FileInfo(filename)), new FCFileInfo(new FileInfo(backupFilename)), true);
             RestorePointBackupFileItemConfiguration item = new RestorePointBackupFileItemConfiguration();
-            item.Filename = backupFilename;
-            // The naming is inverted here: Filename is the backup copy and BackupFilename is the
-            // original location.
-            item.BackupFilename = filename;
+            item.BackupFilename = backupFilename;
+            item.OriginalFilename = filename;
             item.Hash = hash;
             item.QueueItemId = queueItem.Id;
             item.QueueSource = queueSource;
