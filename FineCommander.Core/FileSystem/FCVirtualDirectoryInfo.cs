@@ -57,9 +57,9 @@ namespace FineCommander.Core.FileSystem
 			{
 				// Each call builds a new entry. If the path has no parent, the new DirectoryInfoEx
 				// gets null and reading FullName throws CoreException.
-				var fullName = new DirectoryInfoEx(this.fullName).Parent;
+				var parentPath = new DirectoryInfoEx(this.fullName).Parent;
 
-				var directoryInfo = new DirectoryInfoEx(fullName);
+				var directoryInfo = new DirectoryInfoEx(parentPath);
 				var directory = new FCVirtualDirectoryInfo(directoryInfo);
 				directory.SetDirectoryInfo(directoryInfo.FullName, directoryInfo.Name, directoryInfo.LastWriteTime, directoryInfo.Attributes);
 				return directory;
@@ -69,9 +69,9 @@ namespace FineCommander.Core.FileSystem
 		{
 			get
 			{
-				var fullName = new DirectoryInfoEx(this.fullName).Root;
+				var rootPath = new DirectoryInfoEx(this.fullName).Root;
 
-				var directoryInfo = new DirectoryInfoEx(fullName);
+				var directoryInfo = new DirectoryInfoEx(rootPath);
 				var directory = new FCVirtualDirectoryInfo(directoryInfo);
 				directory.SetDirectoryInfo(directoryInfo.FullName, directoryInfo.Name, directoryInfo.LastWriteTime, directoryInfo.Attributes);
 				return directory;

@@ -170,12 +170,12 @@ namespace FineCommander.Core.FileSystem
 		}
 		#endregion
 
-		#region public static void CopyFile(IFileInfo oldPath, IFileInfo newPath, bool overwrite)
-		public static void CopyFile(IFileInfo oldPath, IFileInfo newPath, bool overwrite)
+		#region public static void CopyFile(IFileInfo oldFile, IFileInfo newFile, bool overwrite)
+		public static void CopyFile(IFileInfo oldFile, IFileInfo newFile, bool overwrite)
 		{
 			try
 			{
-				File.Copy(oldPath.FullName, newPath.FullName, overwrite);
+				File.Copy(oldFile.FullName, newFile.FullName, overwrite);
 			}
 			catch (Exception ex)
 			{
@@ -183,15 +183,15 @@ namespace FineCommander.Core.FileSystem
 			}
 		}
 		#endregion
-		#region public static void MoveFile(IFileInfo oldPath, IFileInfo newPath, bool overwrite)
-		public static void MoveFile(IFileInfo oldPath, IFileInfo newPath, bool overwrite)
+		#region public static void MoveFile(IFileInfo oldFile, IFileInfo newFile, bool overwrite)
+		public static void MoveFile(IFileInfo oldFile, IFileInfo newFile, bool overwrite)
 		{
 			try
 			{
 				// Copy comes before delete so the source is removed only once the copy has
 				// succeeded; if the delete fails, both files remain.
-				File.Copy(oldPath.FullName, newPath.FullName, overwrite);
-				File.Delete(oldPath.FullName);
+				File.Copy(oldFile.FullName, newFile.FullName, overwrite);
+				File.Delete(oldFile.FullName);
 			}
 			catch (Exception ex)
 			{

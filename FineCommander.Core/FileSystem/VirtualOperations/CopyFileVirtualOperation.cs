@@ -27,11 +27,11 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             protected set;
         }
 
-        public CopyFileVirtualOperation(VirtualOperationManager manager, IFileInfo sourceFilename, IFileInfo destFilename, bool overwrite)
+        public CopyFileVirtualOperation(VirtualOperationManager manager, IFileInfo sourceFile, IFileInfo destFile, bool overwrite)
             : base(manager)
         {
-            this.SourcePath = sourceFilename.FullName;
-            this.DestPath = destFilename.FullName;
+            this.SourcePath = sourceFile.FullName;
+            this.DestPath = destFile.FullName;
             this.Overwrite = overwrite;
         }
 

@@ -14,12 +14,12 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
 
 		public override bool Overwrite { get; protected set; }
 
-		public MoveFileVirtualOperation(VirtualOperationManager manager, IFileInfo sourceFilename, IFileInfo destFilename, bool overwrite)
+		public MoveFileVirtualOperation(VirtualOperationManager manager, IFileInfo sourceFile, IFileInfo destFile, bool overwrite)
 			: base(manager)
 		{
 			// Only the full paths are stored; every later property reads the disk again.
-			SourcePath = sourceFilename.FullName;
-			DestPath = destFilename.FullName;
+			SourcePath = sourceFile.FullName;
+			DestPath = destFile.FullName;
 			Overwrite = overwrite;
 		}
 

@@ -120,7 +120,7 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             throw new NotImplementedException();
         }
         
-        public virtual void SetSourceVirtualDirectoryInfo(FCVirtualDirectoryInfo fileInfo)
+        public virtual void SetSourceVirtualDirectoryInfo(FCVirtualDirectoryInfo info)
         {
             throw new NotImplementedException();
         }

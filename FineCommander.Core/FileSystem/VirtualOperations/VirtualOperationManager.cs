@@ -357,12 +357,12 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
                         operationInfo = fileInfo.Operation;
                         break;
                     case FileSystemType.Directory:
-                        var directoryInfo2 = directoryInfo.Directories.Find(x => x.FullName == operation.SourcePath);
-                        if (directoryInfo2 == null)
+                        var subDirectoryInfo = directoryInfo.Directories.Find(x => x.FullName == operation.SourcePath);
+                        if (subDirectoryInfo == null)
                         {                            
                             return;
                         }
-                        operationInfo = directoryInfo2.Operation;
+                        operationInfo = subDirectoryInfo.Operation;
                         break;                    
                     case FileSystemType.Drive:
                         return;
@@ -386,12 +386,12 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
                         operationInfo = destFileInfo.Operation;
                         break;
                     case FileSystemType.Directory:
-                        var destDirInfo2 = destDirInfo.Directories.Find(x => x.FullName == operation.DestPath);                        
-                        if (destDirInfo2 == null)
+                        var destSubDirInfo = destDirInfo.Directories.Find(x => x.FullName == operation.DestPath);                        
+                        if (destSubDirInfo == null)
                         {                            
                             return;
                         }
-                        operationInfo = destDirInfo2.Operation;
+                        operationInfo = destSubDirInfo.Operation;
                         break;
                     case FileSystemType.Drive:
                         return;
