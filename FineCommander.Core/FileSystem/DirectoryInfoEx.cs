@@ -129,8 +129,7 @@ namespace FineCommander.Core.FileSystem
 						return null;
 					// Missing path: "C:\x\y" gives "C:" without a separator, whereas an existing
 					// folder gives "C:\".
-					string name = String.Join(new string(Delimiter), array, 0, 1);
-					return name;
+					return String.Join(new string(Delimiter), array, 0, 1);
 				}
 			}
 		}

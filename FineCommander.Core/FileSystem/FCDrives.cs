@@ -89,7 +89,7 @@ namespace FineCommander.Core.FileSystem
 		{
             foreach (var p in drives)
             {
-                var fcDriveInfo = drives.FirstOrDefault(pp => pp.DriveType.ToString() == "Fixed");
+                var fcDriveInfo = drives.FirstOrDefault(pp => pp.DriveType == DriveType.Fixed);
 			    if (fcDriveInfo != null)
 			    {
 			        return fcDriveInfo;

@@ -146,8 +146,7 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
             {
                 throw new ArgumentNullException("backupItem");
             }
-            string directory = backupItem.DirectoryName;
-            FileSystemUtils.RestoreCompletePath(directory);
+            FileSystemUtils.RestoreCompletePath(backupItem.DirectoryName);
         }
 
         /// <summary>

@@ -416,10 +416,8 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
         /// <param name="operation"></param>
         public void DiscardOperation(IVirtualOperation operation)
         {
-            foreach (var directoryInfo in directories.Values)
+            foreach (FCVirtualDirectoryInfo virtualInfo in directories.Values)
             {
-                var virtualInfo = (FCVirtualDirectoryInfo) directoryInfo;
-                
                 var infos = virtualInfo.Directories.FindAll(d => d.Operation == operation);
                 foreach (var info in infos)
                 {
@@ -615,9 +613,8 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
                 OnChangeQueue(this,new EventArgs());
             }
 
-            foreach (var directoryInfo in directories.Values)
+            foreach (FCVirtualDirectoryInfo virtualInfo in directories.Values)
             {
-                var virtualInfo = (FCVirtualDirectoryInfo) directoryInfo;
                 virtualInfo.Clear();
             }
             directories.Clear();
@@ -626,7 +623,7 @@ namespace FineCommander.Core.FileSystem.VirtualOperations
         {            
             var opFile = new OpenFileDialog();
             
-            opFile.DefaultExt = ".vtq";
+            opFile.DefaultExt = VirtualFileExt;
             opFile.AddExtension = true;
             opFile.Filter = "Virtual queue|*.vtq";
             opFile.CheckFileExists = true;
